@@ -18,7 +18,7 @@ public class UIButton : MonoBehaviour {
 	private bool canMove;
 
 	public int playerId = 0;
-	private Player rewiredPlayer;
+	private Rewired.Player rewiredPlayer;
 
 	private void Awake() {
 		textMesh = GetComponent<TextMesh>();
