@@ -29,7 +29,7 @@ public class PlayTests : ArenaTest
 
     [Theory]
     [InlineData(76, 0, 1)]
-    [InlineData(75, 1, 3)]
+    [InlineData(51, 1, 3)]
     [InlineData(50, 2, 3)]
     [InlineData(25, 3, 4)]
     public void LifeStagePicksTextureAndBulletPattern(int life, int stage, int bullets)

@@ -129,11 +129,11 @@ namespace UnityEngine
         public Gradient colorGradient = new Gradient();
 
         /// <summary>
-        /// Counts the times the trail was cleared of its points.
+        /// Clears the trail's points; this stand-in keeps none.
         /// </summary>
-        public int clearCount;
-
-        public void Clear() => clearCount++;
+        public void Clear()
+        {
+        }
     }
 
     public class ParticleSystem : Component
