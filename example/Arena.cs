@@ -17,7 +17,6 @@ public class Arena
     public ScreenShake screenShake;
     public UIButton[] menuButtons;
     public Player player;
-    public EnemySpawner spawner;
     public int frame;
 
     /// <summary>
@@ -99,7 +98,7 @@ public class Arena
 
         Make("Bullets", gameRoot, Vector3.zero).AddComponent<BulletManager>();
         var spawnerObject = Make("Enemies", gameRoot, Vector3.zero);
-        spawner = spawnerObject.AddComponent<EnemySpawner>();
+        var spawner = spawnerObject.AddComponent<EnemySpawner>();
         spawner.movePoints = new[] { (-0.3f, -0.3f), (-0.3f, 0.3f), (0.3f, 0.3f), (0.3f, -0.3f) }
             .Select(p => Make("MovePoint", spawnerObject.transform, new Vector3(p.Item1, p.Item2, PlayPlane)).transform).ToArray();
         spawner.spawnPoints = spawner.movePoints;

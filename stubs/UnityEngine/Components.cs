@@ -114,7 +114,7 @@ namespace UnityEngine
 
     public class Gradient
     {
-        public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
+        public GradientColorKey[] colorKeys;
         public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
 
         public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
@@ -139,9 +139,13 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public Color startColor = Color.white;
-        public bool isPlaying;
 
-        public void Play() => isPlaying = true;
+        /// <summary>
+        /// Starts the particles; this stand-in draws none.
+        /// </summary>
+        public void Play()
+        {
+        }
     }
 
     public class TextMesh : Component
