@@ -77,7 +77,7 @@ public class Arena
         ship.AddComponent<MeshRenderer>().material = new Material("Ship");
         var sounds = ship.AddComponent<AudioSource>();
         player = ship.AddComponent<Player>();
-        player.moveSpeed = 30;
+        player.moveSpeed = 0.5f;
         player.screenShake = screenShake;
         player.camMainRotate = camMainRotate;
         player.fireSfx = sounds;

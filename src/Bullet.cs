@@ -31,14 +31,14 @@ public class Bullet : MonoBehaviour
 
         // Speed is chosen here from isPlayerBullet, so this method must run after that flag is set
         // for the current shot.
-        bulletSpeed = isPlayerBullet ? 100.0f : 30.0f;
+        bulletSpeed = isPlayerBullet ? 1.6667f : 0.5f;
     }
 
     private void Update()
     {
         // Velocity is rewritten every frame from the current facing, so rotating the transform
         // steers the bullet.
-        rigidBody.velocity = transform.forward * bulletSpeed * Time.deltaTime;
+        rigidBody.velocity = transform.forward * bulletSpeed;
     }
 
     /// <summary>

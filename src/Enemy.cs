@@ -63,7 +63,7 @@ public class Enemy : MonoBehaviour
             {
                 // Setup the enemy's stats.
                 lifeAmount = 100;
-                moveSpeed = 30.0f;
+                moveSpeed = 0.5f;
                 damageAmount = 15;
                 fireRate = 1.5f;
                 scoreAmount = 10;
@@ -80,7 +80,7 @@ public class Enemy : MonoBehaviour
             {
                 // Setup the enemy's stats.
                 lifeAmount = 50;
-                moveSpeed = 40.0f;
+                moveSpeed = 0.6667f;
                 damageAmount = 20;
                 fireRate = 0.5f;
                 scoreAmount = 15;
@@ -114,7 +114,7 @@ public class Enemy : MonoBehaviour
             {
                 // Setup the enemy's stats.
                 lifeAmount = 250;
-                moveSpeed = 10.0f;
+                moveSpeed = 0.1667f;
                 damageAmount = 30;
                 fireRate = 1.0f;
                 scoreAmount = 100;
@@ -270,7 +270,7 @@ public class Enemy : MonoBehaviour
                                  - transform.position).normalized;
                 // Within 0.02 of the target point, the index advances and wraps past the last
                 // point back to 0 (with 4 points, 3 goes to 0). movePoints must not be empty.
-                rigidBody.velocity = moveToPos * moveSpeed * Time.deltaTime;
+                rigidBody.velocity = moveToPos * moveSpeed;
                 break;
             }
 
@@ -278,7 +278,7 @@ public class Enemy : MonoBehaviour
             case EnemyType.SMALL_FAST:
             {
                 // Setup new velocity towards the player.
-                rigidBody.velocity = enemyToPlayer * moveSpeed * Time.deltaTime;
+                rigidBody.velocity = enemyToPlayer * moveSpeed;
                 break;
             }
 
@@ -312,7 +312,7 @@ public class Enemy : MonoBehaviour
 
                 // MEDIUM has a move speed of 0, so this holds it still. Its facing therefore comes
                 // from the look-at-player rotation above.
-                rigidBody.velocity = enemyToPlayer * moveSpeed * Time.deltaTime;
+                rigidBody.velocity = enemyToPlayer * moveSpeed;
                 break;
             }
 
@@ -336,7 +336,7 @@ public class Enemy : MonoBehaviour
                 }
 
                 // A nonzero velocity here makes the later check face the enemy along its movement.
-                rigidBody.velocity = enemyToPlayer * moveSpeed * Time.deltaTime;
+                rigidBody.velocity = enemyToPlayer * moveSpeed;
                 break;
             }
         }

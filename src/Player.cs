@@ -142,8 +142,8 @@ public class Player : MonoBehaviour
             -(transform.position.x / 0.44f) * 8.0f, 0.0f);
 
         // Setup the new velocity.
-        rigidBody.velocity = new Vector3( moveSpeed * Time.deltaTime * rewiredPlayer.GetAxis("Move Horizontal"),
-            moveSpeed * Time.deltaTime * rewiredPlayer.GetAxis("Move Vertical"), 0 );
+        rigidBody.velocity = new Vector3( moveSpeed * rewiredPlayer.GetAxis("Move Horizontal"),
+            moveSpeed * rewiredPlayer.GetAxis("Move Vertical"), 0 );
 
         var joystickDir = new Vector3( rewiredPlayer.GetAxis("Move Horizontal RightStick"), rewiredPlayer.GetAxis("Move Vertical RightStick"), 0 );
         // The ship is only turned when the right stick is deflected, because LookRotation needs a

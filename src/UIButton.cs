@@ -76,24 +76,22 @@ public class UIButton : MonoBehaviour {
 			if (ver > 0.5f) {
 				if (upButton != null) {
 					upButton.isSelected = true;
-					isSelected = false;
+					isSelected = canMove = false;
 				}
 			} else if (ver < -0.5f) {
 				if (downButton != null) {
 					downButton.isSelected = true;
-					isSelected = false;
+					isSelected = canMove = false;
 				}
-			}
-
-			if (hor > 0.5f) {
+			} else if (hor > 0.5f) {
 				if (rightButton != null) {
 					rightButton.isSelected = true;
-					isSelected = false;
+					isSelected = canMove = false;
 				}
 			} else if (hor < -0.5f) {
 				if (leftButton != null) {
 					leftButton.isSelected = true;
-					isSelected = false;
+					isSelected = canMove = false;
 				}
 			}
 		}

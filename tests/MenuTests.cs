@@ -18,6 +18,11 @@ public class MenuTests : ArenaTest
         Type("axis Move Vertical 0", "key W", "run 2");
         Assert.Equal(Highlight, Entry(0).color);
         Assert.Equal(Color.white, Entry(1).color);
+
+        // A held stick moves once, so a key can move back past it.
+        Type("axis Move Vertical -1", "run 2", "key W", "run 2");
+        Assert.Equal(Highlight, Entry(0).color);
+        Assert.Equal(Color.white, Entry(1).color);
     }
 
     [Fact]

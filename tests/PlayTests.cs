@@ -25,6 +25,11 @@ public class PlayTests : ArenaTest
 
         Type("axis Move Horizontal RightStick 1", "run 1", "axis Move Horizontal RightStick 0", "run 1");
         Assert.Equal(1, arena.player.transform.forward.x, 3);
+
+        // Speeds are per second, whatever the frame time.
+        var velocity = arena.player.GetComponent<Rigidbody>().velocity;
+        Host.Step(1 / 30f);
+        Assert.Equal(velocity, arena.player.GetComponent<Rigidbody>().velocity);
     }
 
     [Theory]
@@ -71,6 +76,8 @@ public class PlayTests : ArenaTest
         Type("run 6");
         Assert.Equal(100f / 60 / 60 * 6, shot.transform.position.y, 3);
         Assert.Equal(30f / 60 / 60 * 6, enemyShot.transform.position.y, 3);
+        Host.Step(1 / 30f);
+        Assert.Equal(30f / 60 / 60 * 8, enemyShot.transform.position.y, 3);
 
         Type("run 30");
         Assert.False(shot.gameObject.activeSelf);
@@ -127,6 +134,9 @@ public class PlayTests : ArenaTest
         Assert.True(Vector3.Distance(small.transform.position, EnemySpawner.inst.movePoints[0].position) < pointDistance - 0.05f);
         Assert.True(Vector3.Distance(fast.transform.position, ShipAt) < Vector3.Distance(start[1], ShipAt) - 0.05f);
         Assert.True(AwayFromShip(fast) < 0.05f);
+        var fastSpeed = fast.GetComponent<Rigidbody>().velocity.magnitude;
+        Host.Step(1 / 30f);
+        Assert.Equal(fastSpeed, fast.GetComponent<Rigidbody>().velocity.magnitude, 3);
         Assert.Equal(start[2], medium.transform.position);
         Assert.True(AwayFromShip(medium) < 0.05f);
         Assert.True(Vector3.Distance(large.transform.position, ShipAt) < Vector3.Distance(start[3], ShipAt));
