@@ -103,11 +103,14 @@ public class MenuTests : ArenaTest
         Type("run 90");
         Assert.True(camera.localPosition.magnitude < 0.001f);
 
-        for(int i = 0; i < 10; i++)
+        // A random shake pushes one way, or about once in a hundred not at all.
+        var moved = false;
+        for(int i = 0; i < 5 && !moved; i++)
         {
             arena.screenShake.ShakeScreenRandom(0.1f);
+            Type("run 1");
+            moved = camera.localPosition.magnitude > 0.005f;
         }
-        Type("run 2");
-        Assert.True(camera.localPosition.magnitude > 0.005f);
+        Assert.True(moved);
     }
 }
