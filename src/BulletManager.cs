@@ -22,14 +22,14 @@ public class BulletManager : MonoBehaviour
         for(int i = 0; i < 250; i++)
         {
             // Create a new bullet and disable it.
-            GameObject newEnemy = (GameObject)Instantiate(Resources.Load("Bullet"));
+            GameObject newBullet = (GameObject)Instantiate(Resources.Load("Bullet"));
             // Pooled bullets start inactive. In Shoot, an inactive object is the only sign that a
             // bullet is free.
-            newEnemy.transform.parent = this.transform;
-            newEnemy.SetActive(false);
+            newBullet.transform.parent = this.transform;
+            newBullet.SetActive(false);
 
             // Add the bullet script to the pool.
-            bulletObjects.Add(newEnemy.GetComponent<Bullet>());
+            bulletObjects.Add(newBullet.GetComponent<Bullet>());
         }
     }
 
