@@ -166,13 +166,11 @@ public class Enemy : MonoBehaviour
         if((enemyType == EnemyType.SMALL_FAST || enemyType == EnemyType.SMALL)
            && collision.collider.gameObject.layer == LayerMask.NameToLayer("Player"))
         {
-            var getPlayer = collision.collider.GetComponent<Player>();
-
             // Give damage to the player.
             Player.globalLifeAmount -= damageAmount;
 
             // Kill the enemy.
-            Dead(getPlayer.lifeStage);
+            Dead(collision.collider.GetComponent<Player>().lifeStage);
         }
     }
 

@@ -73,8 +73,8 @@ public class GameManager : MonoBehaviour
                 // MENU sits at a yaw of 90 and GAME at 0. The turn takes about one second, driven
                 // by transitionTime.
                 cameraRot.localEulerAngles =
-                    new Vector3(0.0f, Mathf.Lerp((previousState) == GameState.GAME ? 0 : 90,
-                        (currentState) == GameState.GAME ? 0 : 90, transitionTime), 0);
+                    new Vector3(0.0f, Mathf.Lerp(previousState == GameState.GAME ? 0 : 90,
+                        currentState == GameState.GAME ? 0 : 90, transitionTime), 0);
             }
 
             // Transition finished.
