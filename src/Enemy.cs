@@ -152,7 +152,7 @@ public class Enemy : MonoBehaviour
         trailRenderer.colorGradient = gradient;
 
         // Setup the enemy's rotation.
-        transform.rotation = Quaternion.LookRotation(new Vector3(1.0f, 0.0f, 0.0f), Vector3.forward);
+        transform.rotation = Quaternion.LookRotation(Vector3.right, Vector3.forward);
     }
 
     /// <summary>

@@ -35,7 +35,7 @@ public class UIButton : MonoBehaviour {
 		if (isSelected) {
 			textMesh.color = new Color(0.7215f, 1, 0);
 		} else {
-			textMesh.color = new Color(1, 1, 1);
+			textMesh.color = Color.white;
 		}
 	}
 
